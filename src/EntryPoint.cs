@@ -73,7 +73,7 @@ namespace Plugin
                 .Enrich.WithProperty("ReleaseType", "dev", false)
                 .WriteTo.Sentry(item =>
                 {
-                    item.Dsn = "YOUR_SENTRY_DSN";
+                    item.Dsn = Environment.GetEnvironmentVariable("SENTRY_DSN") ?? "";
                     item.SendDefaultPii = true;
                     item.StackTraceMode = StackTraceMode.Enhanced;
                     item.MaxBreadcrumbs = 300;
