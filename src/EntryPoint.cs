@@ -27,7 +27,7 @@ namespace Plugin
         /// </summary>
         private readonly Stack<IDisposable> subscriptions;
 
-        // <summary>
+        /// <summary>
         /// Конструктор входа в плагин.
         /// Сдесь создаются обязательные компоненты для работы плагина.
         /// </summary>
